@@ -10,6 +10,7 @@ using System.Reflection;
 using System.Windows.Input;
 using System.Security.Principal;
 using System.Diagnostics;
+using System.IO;
 using IxleRen;
 
 
@@ -46,7 +47,15 @@ namespace NhBaseConfig
         /// </summary>
         public static void ComExceptionLoger(string exp)
         {
-           
+            try
+            {
+                string userFolder = GetUserFolder();
+                Directory.CreateDirectory(userFolder);
+                File.AppendAllText(Path.Combine(userFolder, "ComException.log"), exp + Environment.NewLine);
+            }
+            catch
+            {
+            }
         }
 
         /// <summary>
@@ -740,6 +749,18 @@ namespace NhBaseConfig
 
         public static void HandleNhLauncherCommand(Win32API.COPYDATASTRUCT cds)
         {
+            switch ((ENhLauncherCommand)cds.dwData)
+            {
+                case ENhLauncherCommand.kNhL_UpdateLocalization:
+                {
+                    NhBaseConfig.SetLanguageResourceDictionary(GetCurrentLanguage());
+                    break;
+                }
+                default:
+                {
+                    break;
+                }
+            }
         }
 
         public static void SetSonicMapperState(bool isEnabled)

@@ -857,7 +857,7 @@ namespace NhBaseConfig
 
         public struct COPYDATASTRUCT
         {
-            public uint dwData;
+            public nuint dwData;
             public int cbData;
             public IntPtr lpData;
         }

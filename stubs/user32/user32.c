@@ -14,10 +14,10 @@
 
 #define WM_COPYDATA 74
 
-/* Win32API.COPYDATASTRUCT as the library declares it: { uint dwData; int cbData; IntPtr lpData; } */
+/* COPYDATASTRUCT as Windows lays it out: { ULONG_PTR dwData; DWORD cbData; PVOID lpData; } */
 typedef struct
 {
-    uint32_t dwData;
+    uintptr_t dwData;
     int32_t cbData;
     const unsigned char *lpData;
 } COPYDATASTRUCT;
@@ -90,7 +90,7 @@ int SendMessage(intptr_t hWnd, int msg, intptr_t wParam, const COPYDATASTRUCT *l
     {
         return 0;
     }
-    fprintf(out, "%.*s %u %d", (int)strcspn(entry, ";"), entry, lParam->dwData, lParam->cbData);
+    fprintf(out, "%.*s %lu %d", (int)strcspn(entry, ";"), entry, (unsigned long)lParam->dwData, lParam->cbData);
     if (lParam->cbData > 0)
     {
         fputc(' ', out);

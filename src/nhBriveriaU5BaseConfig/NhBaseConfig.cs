@@ -303,11 +303,11 @@ namespace NhBaseConfig
 
         private static bool EvalWindow(IntPtr hWnd, IntPtr lParam)
         {
-            StringBuilder sbClass = new StringBuilder("NHUILAUNCHER" + ProductAssembliesInfos.g_sAssemblyProduct);
+            string sClass = "NHUILAUNCHER" + ProductAssembliesInfos.g_sAssemblyProduct;
 
             string sWndClass = Win32API.GetWindowClass(hWnd);
 
-            if(sWndClass == sbClass.ToString())
+            if(sWndClass == sClass)
             {
                 currentWnd = hWnd;
                 return false;
@@ -332,7 +332,7 @@ namespace NhBaseConfig
         {
             uint uiState = (uint)(bState ? 1 : 0);
 
-            IntPtr ptrParam = Win32API.IntPtrAlloc((uint)uiState);
+            IntPtr ptrParam = Win32API.IntPtrAlloc(uiState);
             Win32API.COPYDATASTRUCT copydata;
             copydata.dwData = (uint)ENhLauncherCommand.kNhL_DisplayAudioEnhancerState;
             copydata.lpData = ptrParam;
@@ -597,14 +597,11 @@ namespace NhBaseConfig
 
             try
             {
-                int iLang = (int)eLang;
-
                 RegistryKey key = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\BravoRo.Inc\" + ProductAssembliesInfos.g_sAssemblyProduct + @"\" + ProductAssembliesInfos.g_sAssemblyVersion);
 
                 if(key != null && key.ValueCount > 0)
                 {
-                    iLang = (int)key.GetValue("lang");
-                    eLang = (ELanguage)iLang;
+                    eLang = (ELanguage)(int)key.GetValue("lang");
                     return eLang;
                 }
             }
